@@ -693,20 +693,8 @@ namespace Game.CrazyBus.Scripts
                 return;
             }
 
-            GameObject[] shopPoints = GameObject.FindGameObjectsWithTag("ShopPoint");
-            List<GameObject> s = new List<GameObject>();
-            for (int i = 0; i < shopPoints.Length; i++)
-            {
-                if (hasPoint.Contains(shopPoints[i]))
-                {
-                    continue;
-                }
-
-                s.Add(shopPoints[i]);
-            }
-
-            GameObject point = MathUtil.randomRemove(s);
-            // The emptied stop's point is matched by exact position and released from hasPoint.
+            // The emptied stop's point is matched by exact position and released from hasPoint
+            // first, so it counts as free again.
             for (int i = 0; i < hasPoint.Count; i++)
             {
                 if (hasPoint[i].transform.position.x == param.x)
@@ -720,6 +708,20 @@ namespace Game.CrazyBus.Scripts
                     }
                 }
             }
+
+            GameObject[] shopPoints = GameObject.FindGameObjectsWithTag("ShopPoint");
+            List<GameObject> s = new List<GameObject>();
+            for (int i = 0; i < shopPoints.Length; i++)
+            {
+                if (hasPoint.Contains(shopPoints[i]))
+                {
+                    continue;
+                }
+
+                s.Add(shopPoints[i]);
+            }
+
+            GameObject point = MathUtil.randomRemove(s);
 
             // Between 50 and 90 seconds left, no replacement is made while more than two points
             // are still occupied. This thins out the stops before the final minute.

@@ -1,0 +1,6 @@
+namespace Game.CrazyBus.Scripts.UI
+{
+    public class GuideResultUI : BaseSprite
+    {
+    }
+}
