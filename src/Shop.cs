@@ -14,13 +14,18 @@ namespace Game.CrazyBus.Scripts
         /// </summary>
         public List<GameObject> colliers = new List<GameObject>();
         /// <summary>
-        /// Rivals heading for this stop.
+        /// Rivals heading for this stop, listed anew each frame.
         /// </summary>
         public List<GameObject> TargetCar = new List<GameObject>();
 
         private void Awake()
         {
             GetComponent<PeopleNum>().num = waitingPeople;
+        }
+
+        private void LateUpdate()
+        {
+            TargetCar.Clear();
         }
 
         private void OnTriggerEnter(Collider other)
