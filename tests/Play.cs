@@ -109,15 +109,21 @@ namespace CrazyBus.Tests
         }
 
         /// <summary>
-        /// Stops the rivals' driving, so that a test places them by hand.
+        /// Parks the cars away from the stops, with the rivals' driving held, and waits for the
+        /// stops; gives the first stop.
         /// </summary>
-        public static void HoldRivals()
+        public static GameObject Stops()
         {
+            Race();
             foreach (GameObject rival in Rivals)
             {
                 rival.GetComponent<CarAI>().enabled = false;
                 rival.GetComponent<Rigidbody>().velocity = Vector3.zero;
+                rival.transform.position = new Vector3(0, 0, 30);
             }
+            MyCar.transform.position = new Vector3(0, 0, -30);
+            Run(3);
+            return Shops[0];
         }
     }
 }

@@ -9,19 +9,6 @@ namespace CrazyBus.Tests
 {
     public class RaceTests
     {
-        private static GameObject StartStops()
-        {
-            Play.Race();
-            Play.HoldRivals();
-            foreach (GameObject rival in Play.Rivals)
-            {
-                rival.transform.position = new Vector3(0, 0, 30);
-            }
-            Play.MyCar.transform.position = new Vector3(0, 0, -30);
-            Play.Run(3);
-            return Play.Shops[0];
-        }
-
         private static void Park(GameObject car, GameObject stop)
         {
             car.transform.position = stop.transform.position;
@@ -31,7 +18,7 @@ namespace CrazyBus.Tests
         [Fact]
         public void StopsAppearAndCarsPickUp()
         {
-            GameObject stop = StartStops();
+            GameObject stop = Play.Stops();
             Assert.Equal(4, Play.Shops.Count);
             Assert.Equal(4, Play.Shops.Select(s => s.transform.position.ToString()).Distinct().Count());
             Assert.All(Play.Shops, s => Assert.Contains(Play.People(s).objArrow, Play.View("FightUI").children));
@@ -73,7 +60,7 @@ namespace CrazyBus.Tests
         [Fact]
         public void AnEmptiedStopMakesWayForANewOne()
         {
-            GameObject stop = StartStops();
+            GameObject stop = Play.Stops();
             GObject arrow = Play.People(stop).objArrow;
             Empty(stop);
             Assert.True(stop == null);
@@ -97,7 +84,7 @@ namespace CrazyBus.Tests
         [Fact]
         public void RankingBreaksTiesToTheHigherId()
         {
-            StartStops();
+            Play.Stops();
             GameObject rival = Play.Rivals.Single(r => Play.People(r).id == 3);
             Play.People(rival).num = 5;
             Play.People(Play.MyCar).num = 5;
@@ -112,7 +99,7 @@ namespace CrazyBus.Tests
         [Fact]
         public void RivalsHeadForStopsByHard()
         {
-            StartStops();
+            Play.Stops();
             GameObject hard0 = Play.Rivals[0], hard2 = Play.Rivals[4];
             Play.People(hard2).Hard = 2;
             GameObject[] stops = Play.Shops.OrderBy(stop => stop.transform.position.z).ToArray();
