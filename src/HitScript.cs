@@ -5,7 +5,7 @@ namespace Game.CrazyBus.Scripts
 {
     /// <summary>
     /// A car's head. When it runs into another car, the lighter of the two (by mass) is knocked
-    /// out; at equal mass the car that was hit. Police cars are never knocked out.
+    /// out; cars of equal mass only bump. Police cars are never knocked out.
     /// </summary>
     public class HitScript : MonoBehaviour
     {
@@ -33,7 +33,11 @@ namespace Game.CrazyBus.Scripts
             {
                 return;
             }
-            knockOut(car.transform.Find("HeadCollider").GetComponent<HitScript>().mass <= mass ? car : me);
+            float otherMass = car.transform.Find("HeadCollider").GetComponent<HitScript>().mass;
+            if (otherMass != mass)
+            {
+                knockOut(otherMass < mass ? car : me);
+            }
         }
 
         /// <summary>

@@ -693,22 +693,6 @@ namespace Game.CrazyBus.Scripts
                 return;
             }
 
-            // The emptied stop's point is matched by exact position and released from hasPoint
-            // first, so it counts as free again.
-            for (int i = 0; i < hasPoint.Count; i++)
-            {
-                if (hasPoint[i].transform.position.x == param.x)
-                {
-                    if (hasPoint[i].transform.position.y == param.y)
-                    {
-                        if (hasPoint[i].transform.position.z == param.z)
-                        {
-                            hasPoint.RemoveAt(i);
-                        }
-                    }
-                }
-            }
-
             GameObject[] shopPoints = GameObject.FindGameObjectsWithTag("ShopPoint");
             List<GameObject> s = new List<GameObject>();
             for (int i = 0; i < shopPoints.Length; i++)
@@ -722,6 +706,20 @@ namespace Game.CrazyBus.Scripts
             }
 
             GameObject point = MathUtil.randomRemove(s);
+            // The emptied stop's point is matched by exact position and released from hasPoint.
+            for (int i = 0; i < hasPoint.Count; i++)
+            {
+                if (hasPoint[i].transform.position.x == param.x)
+                {
+                    if (hasPoint[i].transform.position.y == param.y)
+                    {
+                        if (hasPoint[i].transform.position.z == param.z)
+                        {
+                            hasPoint.RemoveAt(i);
+                        }
+                    }
+                }
+            }
 
             // Between 50 and 90 seconds left, no replacement is made while more than two points
             // are still occupied. This thins out the stops before the final minute.

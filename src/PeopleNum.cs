@@ -49,6 +49,7 @@ namespace Game.CrazyBus.Scripts
         private void OnDestroy()
         {
             headBar?.Dispose();
+            objArrow?.RemoveSelf();
         }
 
         /// <summary>

@@ -90,7 +90,8 @@ namespace CrazyBus.Start
         }
 
         /// <summary>
-        /// Six start points round the middle, two police points and four stop points.
+        /// Six start points round the middle, two police points and six stop points: four for the
+        /// first stops, and free ones where an emptied stop makes way for a new one.
         /// </summary>
         private static void points(GameObject map, float shift)
         {
@@ -105,6 +106,8 @@ namespace CrazyBus.Start
             child(map, "ShopPoint1", "ShopPoint", 4 + shift, 4);
             child(map, "ShopPoint2", "ShopPoint", -4 + shift, -4);
             child(map, "ShopPoint3", "ShopPoint", 4 + shift, -4);
+            child(map, "ShopPoint4", "ShopPoint", shift, 8);
+            child(map, "ShopPoint5", "ShopPoint", shift, -8);
         }
 
         private static GameObject child(GameObject parent, string name, string tag, float x, float z)
@@ -117,7 +120,8 @@ namespace CrazyBus.Start
 
         /// <summary>
         /// One typed line: "drag X Y" holds the pointer there, "release" lets go, "look" prints
-        /// the open views, "quit" ends; any other line taps the button of that name.
+        /// the open views and where the cars and stops are, "quit" ends; any other line taps the
+        /// button of that name.
         /// </summary>
         public static bool Command(string line)
         {
@@ -139,6 +143,13 @@ namespace CrazyBus.Start
                     break;
                 case "look":
                     look(GRoot.inst, "");
+                    foreach (string tag in new[] {"Car", "Enemy", "Shop"})
+                    {
+                        foreach (GameObject g in GameObject.FindGameObjectsWithTag(tag))
+                        {
+                            Console.WriteLine(tag + " " + g.name + " at " + g.transform.position);
+                        }
+                    }
                     break;
                 default:
                     if (!Click(words[0]))

@@ -90,7 +90,6 @@ namespace FairyGUI
     {
         public string name;
         public int selectedIndex;
-        public int pageCount;
     }
 
     public class Transition
@@ -406,8 +405,7 @@ namespace FairyGUI
             {
                 com.controllers.Add(new Controller
                 {
-                    name = (string) c.Attribute("name"), pageCount = ((string) c.Attribute("pages")).Split(',').Length / 2,
-                    selectedIndex = (int?) c.Attribute("selected") ?? 0
+                    name = (string) c.Attribute("name"), selectedIndex = (int?) c.Attribute("selected") ?? 0
                 });
             }
             foreach (XElement t in view.Elements("transition"))

@@ -40,6 +40,14 @@ namespace CrazyBus.Tests
             Assert.Contains(rival.transform.position, GameObject.FindGameObjectsWithTag("Point").Select(p => p.transform.position));
             Assert.True(rival.transform.Find("Small/chebao").gameObject.activeSelf);
 
+            // Cars of equal mass only bump.
+            GameObject other = Rival(3);
+            other.transform.position = rival.transform.position + new Vector3(0, 0, -1);
+            other.transform.eulerAngles = Vector3.zero;
+            other.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 1);
+            Play.Run(0.1f);
+            Assert.False(rival.GetComponent<Rigidbody>().isKinematic || other.GetComponent<Rigidbody>().isKinematic);
+
             rival.transform.position = new Vector3(0, -10, 0);
             Play.Run(Play.Frame);
             Assert.Contains(rival.transform.position, GameObject.FindGameObjectsWithTag("Point").Select(p => p.transform.position));

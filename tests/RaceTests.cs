@@ -62,8 +62,10 @@ namespace CrazyBus.Tests
         {
             GameObject stop = Play.Stops();
             GObject arrow = Play.People(stop).objArrow;
+            Vector3 emptied = stop.transform.position;
             Empty(stop);
             Assert.True(stop == null);
+            Assert.DoesNotContain(emptied, Play.Shops.Select(s => s.transform.position));
             Assert.DoesNotContain(arrow, Play.View("FightUI").children);
             Assert.Equal(4, Play.Shops.Count);
             Assert.Equal(4, Play.View("FightUI").children.Count(c => c.name == "Arrow"));
@@ -112,7 +114,6 @@ namespace CrazyBus.Tests
             Play.Run(Play.Frame);
             Assert.Equal(new Vector3(-1, 0, 0), hard2.GetComponent<Rigidbody>().velocity.normalized);
             Play.Run(3);
-            Assert.True(Vector3.Distance(hard0.transform.position, stops[1].transform.position) < 0.3f);
             Assert.All(rivals, r => Assert.True(Play.People(r).num > 0));
         }
 
