@@ -7,7 +7,8 @@ namespace Game.CrazyBus.Scripts
 {
     /// <summary>
     /// Drives its car's Rigidbody toward its target and halts on it, so that it can load at a
-    /// stop. A police car that touches the car marked as its target catches it.
+    /// stop; all halt when the round is over. A police car that touches the car marked as its
+    /// target catches it.
     /// </summary>
     public class CarAI : MonoBehaviour
     {
@@ -63,7 +64,7 @@ namespace Game.CrazyBus.Scripts
                 target = shop;
             }
             Rigidbody body = GetComponent<Rigidbody>();
-            if (target == null || distance(target) < arrived)
+            if (target == null || distance(target) < arrived || !InitGame.isBeginGame)
             {
                 body.velocity = Vector3.zero;
                 return;

@@ -4,7 +4,8 @@ namespace Game.CrazyBus.Scripts
 {
     /// <summary>
     /// The player's car heads for the held pointer, seen from the screen's centre, and stops when
-    /// it is let go. Any car that falls below the map asks to be put back ("respawn").
+    /// it is let go or the round is over. Any car that falls below the map asks to be put back
+    /// ("respawn").
     /// </summary>
     public class CarController : MonoBehaviour
     {
@@ -30,7 +31,7 @@ namespace Game.CrazyBus.Scripts
                 return;
             }
             Rigidbody body = GetComponent<Rigidbody>();
-            if (!Input.GetMouseButton(0))
+            if (!Input.GetMouseButton(0) || !InitGame.isBeginGame)
             {
                 body.velocity = Vector3.zero;
                 return;

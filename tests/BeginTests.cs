@@ -79,9 +79,9 @@ namespace CrazyBus.Tests
             Assert.EndsWith("←", Play.View("FightUI").GetChild("rank5").text);
             Assert.Contains(AudioManager.instance.GetComponent<AudioSource>().clip.name, new[] {"bgm2", "bgm3"});
 
-            Play.Race(300);
+            Play.Race(2000);
             Assert.Equal(new[] {1, 1, 2, 2, 2}, Play.Rivals.Select(r => Play.People(r).Hard));
-            Play.Race(1000);
+            Play.Race(10000);
             Assert.Equal(new[] {1, 1, 2, 2, 3}, Play.Rivals.Select(r => Play.People(r).Hard));
         }
     }

@@ -36,6 +36,11 @@ namespace CrazyBus.Tests
             Assert.Equal(12, UserManager.GetInstance().totalPeople);
             Assert.Equal(DateTime.Now.Day + "|12", PlayerPrefs.GetString("totalPeopleToday"));
             Assert.Equal(120, PlayerPrefs.GetInt("coin"));
+
+            Play.Rivals[0].GetComponent<CarAI>().enabled = true;
+            Play.Steer(1, 0);
+            Play.Run(0.1f);
+            Assert.All(Play.Rivals.Append(Play.MyCar).Concat(Play.Cops), car => Assert.Equal(Vector3.zero, car.GetComponent<Rigidbody>().velocity));
         }
 
         [Fact]

@@ -62,7 +62,7 @@ namespace CrazyBus.Tests
 
             Scene.Click("closeBtn");
             Assert.Null(Skin);
-            PlayerPrefs.SetInt("totalPeople", 300);
+            PlayerPrefs.SetInt("totalPeople", 2000);
             Scene.Click("skinBtn");
             Assert.Equal((0, "装甲车-暴雪"), Centre(7));
             Scene.Click("closeBtn");

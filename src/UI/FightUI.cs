@@ -88,10 +88,14 @@ namespace Game.CrazyBus.Scripts.UI
             }
         }
 
+        /// <summary>
+        /// Gives the stop its arrow; a stop has one arrow at most.
+        /// </summary>
         public void addShop(GameObject shop)
         {
             GObject arrow = UIPackage.CreateObject("UI_CrazyBus", "Arrow");
             mainView.AddChild(arrow);
+            shop.GetComponent<PeopleNum>().objArrow?.RemoveSelf();
             shop.GetComponent<PeopleNum>().objArrow = arrow;
             addShopValue(shop, -1);
         }

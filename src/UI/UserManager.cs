@@ -13,7 +13,7 @@ namespace Game.CrazyBus.Scripts.UI
         /// <summary>
         /// Total passengers that reach each level above 0. Level 2 is the "逐渐熟练" tier.
         /// </summary>
-        private static readonly int[] levelPeople = {100, 300, 600, 1000, 1500};
+        private static readonly int[] levelPeople = {500, 2000, 5000, 10000, 20000};
 
         /// <summary>
         /// Each entry is "index,999" when the skin is owned and "index,0" when it is not.
