@@ -85,6 +85,7 @@ namespace CrazyBus.Tests
             Assert.True(Scene.Click("n10"));
             Assert.Equal("1,999", UserManager.GetInstance().skins[1]);
             Assert.Equal(200, PlayerPrefs.GetInt("coin"));
+            Assert.Equal("200", Play.View("LoginUI").GetChild("coin").text);
             Assert.Equal(1, PlayerPrefs.GetInt("currentSkin"));
             Assert.Null(Skin);
             Assert.Equal(new List<int> {1, 0}, acquired);
