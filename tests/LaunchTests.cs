@@ -34,7 +34,7 @@ namespace CrazyBus.Tests
 
             GameObject car = Play.Objects(g => g.name.StartsWith("Car5Login")).Single();
             Assert.Equal("Car5Login 1", car.name);
-            Assert.Equal("car3_g", car.transform.Find("Dummy004/Dummy002/zcar002").GetComponent<MeshRenderer>().sharedMaterial.name);
+            Assert.Equal("car3_g", car.transform.Find("Dummy004/Dummy002/zcar002").GetComponent<MeshRenderer>().material.name);
             Assert.True(car.transform.position.z < -4);
             Assert.Null(car.GetComponent<Animator>().trigger);
             Play.Run(1);

@@ -42,7 +42,7 @@ namespace CrazyBus.Tests
             Assert.Equal((0, "一道绿光"), Centre(1));
             Assert.Equal("800", Buttons.GetChild("n10").asCom.GetChild("n4").text);
             Assert.Null(CentreCar.GetComponent<AutoRotate>());
-            Assert.Equal(41 / 255f, CentreCar.transform.Find("scar/scar").GetComponent<MeshRenderer>().sharedMaterial.color.r, 3);
+            Assert.Equal(41 / 255f, CentreCar.transform.Find("scar/scar").GetComponent<MeshRenderer>().material.color.r, 3);
             Assert.Equal(168 / 255f, Resources.Load<Material>("Material/blue/Scar01_blue").color.r, 3);
             Assert.Equal((1, "小巴士"), Centre(2));
             Assert.Equal((3, "达到\"逐渐熟练\"段位"), Centre(7));
@@ -91,7 +91,7 @@ namespace CrazyBus.Tests
             Assert.Equal(new List<int> {1, 0}, acquired);
             Play.Run(0.05f);
             GameObject car = Play.Objects(g => g.name.StartsWith("Car5Login")).Find(g => g.GetComponent<Animator>() != null);
-            Assert.Equal("Zcar01_blue", car.transform.Find("Dummy004/Dummy002/zcar002").GetComponent<SkinnedMeshRenderer>().sharedMaterial.name);
+            Assert.Equal("Zcar01_blue", car.transform.Find("Dummy004/Dummy002/zcar002").GetComponent<SkinnedMeshRenderer>().material.name);
 
             acquired = null;
             Scene.Click("skinBtn");
