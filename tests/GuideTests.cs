@@ -24,7 +24,8 @@ namespace CrazyBus.Tests
             GameObject stop = Play.Shops.Single();
 
             Vector3 camera = game.cameraParent.transform.position;
-            Play.Steer(0, 1);
+            Vector3 away = car.transform.position - stop.transform.position;
+            Play.Steer(away.x, away.z);
             Play.Run(1);
             Assert.Equal(camera, game.cameraParent.transform.position);
             Play.Run(2);
