@@ -40,7 +40,7 @@ namespace CrazyBus.Tests
             }
             Assert.Equal(0, PlayerPrefs.GetInt("newGuide"));
             Assert.True(car == null && stop == null);
-            Assert.NotNull(Play.View("ResultUI"));
+            Assert.NotNull(Play.View("GuideResultUI"));
 
             Scene.Command("release");
             Scene.Click("replayBtn");

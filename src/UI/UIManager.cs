@@ -223,7 +223,7 @@ public class UIManager
     public void showGuideResult(List<GameObject> allCar, GameObject mycar)
     {
         DisposeAll();
-        result = new ResultUI(allCar, mycar);
+        guideResult = new GuideResultUI(allCar, mycar);
     }
 
     public void DisposeAll()
