@@ -290,6 +290,7 @@ namespace Game.CrazyBus.Scripts
         private void gameOver(object _data = null)
         {
             isBeginGame = false;
+            Timers.inst.Remove(GetPeople);
             if (UserManager.GetInstance().getNewGuide() != 1)
             {
                 UIManager.GetInstance().showResult(allCar, myCar);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using CrazyBus.Start;
 using Game.CrazyBus.Scripts;
@@ -69,10 +70,15 @@ namespace CrazyBus.Tests
         [Fact]
         public void HomeBringsBackTheHomeScreen()
         {
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
             EndRound(3);
             InitGame game = Play.Objects(g => g.name == "Game").Single().GetComponent<InitGame>();
             Scene.Click("homeBtn");
             Play.Run(1.1f);
+            Console.SetOut(console);
+            Assert.DoesNotContain("Exception", log.ToString());
             Assert.Empty(Play.Rivals);
             Assert.NotNull(Play.View("LoginUI"));
             Assert.True(game.shouye.activeSelf);
