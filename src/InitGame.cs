@@ -706,7 +706,7 @@ namespace Game.CrazyBus.Scripts
                 s.Add(shopPoints[i]);
             }
 
-            GameObject point = MathUtil.randomRemove(s);
+            GameObject point = s.Count > 0 ? MathUtil.randomRemove(s) : null;
             // The emptied stop's point is matched by exact position and released from hasPoint.
             for (int i = 0; i < hasPoint.Count; i++)
             {
@@ -722,9 +722,10 @@ namespace Game.CrazyBus.Scripts
                 }
             }
 
-            // Between 50 and 90 seconds left, no replacement is made while more than two points
-            // are still occupied. This thins out the stops before the final minute.
-            if (UIManager.GetInstance().getTime() < 90 && UIManager.GetInstance().getTime() > 50 &&
+            // No replacement is made when every point was taken. Between 50 and 90 seconds left,
+            // none is made while more than two points are still occupied. This thins out the stops
+            // before the final minute.
+            if (point == null || UIManager.GetInstance().getTime() < 90 && UIManager.GetInstance().getTime() > 50 &&
                 hasPoint.Count > 2)
             {
                 return;

@@ -81,6 +81,16 @@ namespace CrazyBus.Tests
             Play.Fight.count = 120;
             Empty(Play.Shops[0]);
             Assert.Equal(2, Play.Shops.Count);
+
+            for (int i = 0; i < 3; i++)
+            {
+                EventManager.GetInstance.DispatchEvent("RefreshPeople", new Vector3(20 + 5 * i, 0, 0));
+                Empty(Play.Shops.Last());
+            }
+            Assert.Equal(5, Play.Shops.Count);
+            Empty(Play.Shops[0]);
+            Empty(Play.Shops[0]);
+            Assert.Equal(4, Play.Shops.Count);
         }
 
         [Fact]
