@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using DW;
 using FairyGUI;
 using Game.CrazyBus.Scripts.UI;
@@ -63,9 +62,7 @@ namespace Game.CrazyBus.Scripts
             if (!PlayerPrefs.HasKey("isFirstGame"))
             {
                 PlayerPrefs.SetInt("isFirstGame", 0);
-                Encoding gb2312 = Encoding.UTF8;
-                HttpNet.instance.SendMes(gb2312.GetString(
-                        Encoding.UTF8.GetBytes(UI.UserManager.GetInstance().getName())), AndroidManager.GetImei(),
+                HttpNet.instance.SendMes(UI.UserManager.GetInstance().getName(), AndroidManager.GetImei(),
                     UI.UserManager.GetInstance().getLevel(),
                     UI.UserManager.GetInstance().totalPeople, AndroidManager.GetPackageName());
             }
