@@ -35,7 +35,6 @@ namespace Game.CrazyBus.Scripts
         private List<GameObject> hasPoint = new List<GameObject>();
         private List<Vector3> paramList = new List<Vector3>();
         private GameObject myCar;
-        private static Comparison<GameObject> dl;
         private Vector3 ori;
         private Vector3 offset;
         private int peopleCount;
