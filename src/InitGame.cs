@@ -866,17 +866,15 @@ namespace Game.CrazyBus.Scripts
             if (UIManager.GetInstance().getFight() != null && UIManager.GetInstance().getFight().count >= 0 &&
                 UIManager.GetInstance().getFight().count <= 60&&myCar!=null)
             {
-                float car = 0;
-                GameObject max = null;
-                car = myCar.GetComponent<PeopleNum>().num;
-                max = myCar;
+                float maxNum = myCar.GetComponent<PeopleNum>().num;
+                GameObject max = myCar;
                 for (int i = 0; i < AiCarList.Count; i++)
                 {
                     // Because of >=, a rival with the same count as the player takes the lead, and
                     // a later rival in the list beats an earlier one it ties with.
-                    if (AiCarList[i].GetComponent<PeopleNum>().num >= car)
+                    if (AiCarList[i].GetComponent<PeopleNum>().num >= maxNum)
                     {
-                        car = AiCarList[i].GetComponent<PeopleNum>().num;
+                        maxNum = AiCarList[i].GetComponent<PeopleNum>().num;
                         max = AiCarList[i];
                     }
                 }
