@@ -161,7 +161,7 @@ namespace Game.CrazyBus.Scripts
         private void RefreshPeople(object data)
         {
             Debug.Log("死亡刷新");
-            GameObject Shop = ResLoadManager.getRes("Prefab/Shop");
+            GameObject shopObj = ResLoadManager.getRes("Prefab/Shop");
             Vector3 v = (Vector3)data;
             // Clamps the respawn position so a new stop never appears below x = -3.9 or below y =
             // 0.
@@ -175,11 +175,11 @@ namespace Game.CrazyBus.Scripts
                 v.y = 0;
             }
 
-            Shop.transform.position = v;
-            Shop.AddComponent<Shop>();
-            shopList.Add(Shop);
-            shopPosList.Add(Shop.transform.position);
-            UIManager.GetInstance().addShop50(Shop);
+            shopObj.transform.position = v;
+            shopObj.AddComponent<Shop>();
+            shopList.Add(shopObj);
+            shopPosList.Add(shopObj.transform.position);
+            UIManager.GetInstance().addShop50(shopObj);
         }
 
         private void onBackHome(object _data)
@@ -271,8 +271,8 @@ namespace Game.CrazyBus.Scripts
             loser.GetComponent<Rigidbody>().isKinematic = false;
             // Works on a copy so pointList itself keeps every point. A respawned car can land on
             // any point, including one that is occupied.
-            List<GameObject> unwork = new List<GameObject>(pointList.ToArray());
-            loser.transform.position = MathUtil.randomRemove(unwork).transform.position;
+            List<GameObject> points = new List<GameObject>(pointList.ToArray());
+            loser.transform.position = MathUtil.randomRemove(points).transform.position;
             loser.transform.eulerAngles = Vector3.zero;
             if (loser.GetComponent<SkinController>() != null)
             {
@@ -295,8 +295,8 @@ namespace Game.CrazyBus.Scripts
 
         private void ResetCar(object car)
         {
-            List<GameObject> unwork = new List<GameObject>(pointList.ToArray());
-            (car as GameObject).transform.position = MathUtil.randomRemove(unwork).transform.position;
+            List<GameObject> points = new List<GameObject>(pointList.ToArray());
+            (car as GameObject).transform.position = MathUtil.randomRemove(points).transform.position;
         }
 
         private void initUI()
