@@ -303,12 +303,6 @@ namespace FairyGUI
             return wrap(first);
         }
 
-        public int ItemIndexToChildIndex(int index)
-        {
-            int child = wrap(index - first);
-            return child < children.Count ? child : -1;
-        }
-
         public void ScrollToView(int index)
         {
             scrollPane.posX = index * itemWidth;

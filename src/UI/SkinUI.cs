@@ -326,7 +326,6 @@ namespace Game.CrazyBus.Scripts.UI
             GButton button2 = mainView.GetChild("btn").asCom.GetChild("n11").asButton;
             button.GetChild("n4").text = priceArr[currentIndex].ToString();
             button2.GetChild("n4").text = priceArr[currentIndex].ToString();
-            int realIndex = _list.ItemIndexToChildIndex(currentIndex);
             mainView.GetChild("title").text = names[currentIndex];
             // A skins entry is comma-separated. A second field of 999 marks the skin as unlocked.
             if (int.Parse(UserManager.GetInstance().skins[currentIndex].Split(',')[1]) == 999)
