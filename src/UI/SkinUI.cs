@@ -99,7 +99,7 @@ namespace Game.CrazyBus.Scripts.UI
         {
             mainView.GetChild("closeBtn").onClick.Add(dispose);
             UpdateCoinUI();
-            _list = (mainView.GetChild("List")).asList;
+            _list = mainView.GetChild("List").asList;
             _list.SetVirtualAndLoop();
             _list.itemRenderer = RenderListItem;
             _list.numItems = UserManager.GetInstance().skins.Length;
@@ -413,8 +413,8 @@ namespace Game.CrazyBus.Scripts.UI
 
                 // Linear growth to 1.24 at the exact centre. For example, with width 200 and dist
                 // 50 the scale is 1 + 0.75 × 0.24 = 1.18.
-                float ss = 1 + (1 - dist / obj.width) * 0.24f;
-                obj.SetScale(ss, ss);
+                float scale = 1 + (1 - dist / obj.width) * 0.24f;
+                obj.SetScale(scale, scale);
             }
             rotateModel();
         }
