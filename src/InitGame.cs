@@ -855,11 +855,11 @@ namespace Game.CrazyBus.Scripts
             if (UIManager.GetInstance().getFight() != null && UIManager.GetInstance().getFight().count <= 60 &&
                 UIManager.GetInstance().getFight().count >= 59)
             {
-                UIManager.GetInstance().showFightWarming();
+                UIManager.GetInstance().showFightWarning();
             }
             else if (UIManager.GetInstance().getFight() != null)
             {
-                UIManager.GetInstance().hideFightWarming();
+                UIManager.GetInstance().hideFightWarning();
             }
 
             // In the final minute the leader becomes the police target.

@@ -40,12 +40,12 @@ namespace Game.CrazyBus.Scripts.UI
             }
         }
 
-        public void showFightWarming()
+        public void showFightWarning()
         {
             mainView.GetChild("warning").visible = true;
         }
 
-        public void hideFightWarming()
+        public void hideFightWarning()
         {
             mainView.GetChild("warning").visible = false;
         }

@@ -125,19 +125,19 @@ public class UIManager
     /// <summary>
     /// These fight wrappers do nothing, or return 0 or null, when no race screen is open.
     /// </summary>
-    public void showFightWarming()
+    public void showFightWarning()
     {
         if (fight != null)
         {
-            fight.showFightWarming();
+            fight.showFightWarning();
         }
     }
     
-    public void hideFightWarming()
+    public void hideFightWarning()
     {
         if (fight != null)
         {
-            fight.hideFightWarming();
+            fight.hideFightWarning();
         }
     }
 
