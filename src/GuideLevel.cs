@@ -56,7 +56,7 @@ namespace Game.CrazyBus.Scripts
 
         void checkShop(object _data)
         {
-            if (shop.GetComponent<Shop>().colliers.Count == 0)
+            if (shop.GetComponent<Shop>().colliders.Count == 0)
             {
                 return;
             }

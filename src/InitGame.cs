@@ -591,21 +591,21 @@ namespace Game.CrazyBus.Scripts
         {
             for (int i = 0; i < shopList.Count; i++)
             {
-                List<GameObject> colliers = shopList[i].GetComponent<Shop>().colliers;
-                if (colliers.Count > 0)
+                List<GameObject> colliders = shopList[i].GetComponent<Shop>().colliders;
+                if (colliders.Count > 0)
                 {
-                    for (int j = 0; j < colliers.Count; j++)
+                    for (int j = 0; j < colliders.Count; j++)
                     {
-                        PeopleNum peopleNum = colliers[j].gameObject.GetComponent<HitAssist>().rootGameObject
+                        PeopleNum peopleNum = colliders[j].gameObject.GetComponent<HitAssist>().rootGameObject
                             .GetComponent<PeopleNum>();
                         if (peopleNum != null)
                         {
                             // A car only picks up passengers while nearly stopped, with a speed
                             // under 0.6.
-                            if (colliers[j].gameObject.GetComponent<HitAssist>().rootGameObject.GetComponent<Rigidbody>()
+                            if (colliders[j].gameObject.GetComponent<HitAssist>().rootGameObject.GetComponent<Rigidbody>()
                                     .velocity.magnitude < 0.6f)
                             {
-                                if (colliers[j].gameObject.GetComponent<HitAssist>().rootGameObject.tag == "Car")
+                                if (colliders[j].gameObject.GetComponent<HitAssist>().rootGameObject.tag == "Car")
                                 {
                                     // A fightBuff applies only to the root tagged "Car". Every
                                     // other car adds exactly 1.
@@ -631,9 +631,9 @@ namespace Game.CrazyBus.Scripts
                                     peopleNum.AddPeople(1, true);
                                 }
 
-                                if (colliers[j].gameObject.GetComponent<HitAssist>().rootGameObject == myCar)
+                                if (colliders[j].gameObject.GetComponent<HitAssist>().rootGameObject == myCar)
                                 {
-                                    peopleNum.say(colliers.Count);
+                                    peopleNum.say(colliders.Count);
                                 }
 
                                 // Each pickup takes one passenger away from this stop.

@@ -12,7 +12,7 @@ namespace Game.CrazyBus.Scripts
         /// <summary>
         /// The car colliders now inside the stop's trigger.
         /// </summary>
-        public List<GameObject> colliers = new List<GameObject>();
+        public List<GameObject> colliders = new List<GameObject>();
         /// <summary>
         /// Rivals heading for this stop, listed anew each frame.
         /// </summary>
@@ -30,15 +30,15 @@ namespace Game.CrazyBus.Scripts
 
         private void OnTriggerEnter(Collider other)
         {
-            if (other.GetComponent<HitAssist>() != null && !colliers.Contains(other.gameObject))
+            if (other.GetComponent<HitAssist>() != null && !colliders.Contains(other.gameObject))
             {
-                colliers.Add(other.gameObject);
+                colliders.Add(other.gameObject);
             }
         }
 
         private void OnTriggerExit(Collider other)
         {
-            colliers.Remove(other.gameObject);
+            colliders.Remove(other.gameObject);
         }
     }
 }
