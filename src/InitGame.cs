@@ -28,7 +28,7 @@ namespace Game.CrazyBus.Scripts
         public GameObject cameraParent;
         private int copNum = 1;
         private List<GameObject> copList = new List<GameObject>();
-        private bool djVieo = false;
+        private bool djVideo = false;
         private List<GameObject> pointList = new List<GameObject>();
         private List<GameObject> AiCarList = new List<GameObject>();
         private List<GameObject> allCar = new List<GameObject>();
@@ -116,13 +116,13 @@ namespace Game.CrazyBus.Scripts
 
         private void djFail(object data)
         {
-            djVieo = false;
+            djVideo = false;
             InitMatchUI(null);
         }
 
         private void djSuccess(object data)
         {
-            djVieo = true;
+            djVideo = true;
             // Every third game shows the gift screen before the match; other games go straight to
             // the match UI.
             if (UserManager.GetInstance().gameCount % 3 == 0)
