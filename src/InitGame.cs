@@ -4,7 +4,6 @@ using DW;
 using FairyGUI;
 using Game.CrazyBus.Scripts.UI;
 using UnityEngine;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 
